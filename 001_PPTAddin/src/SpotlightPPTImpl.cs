@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
 
-namespace PPTAddin
+namespace PPTAddIn
 {
     [ComVisible(true)]
     [Guid("A04F00B9-7289-415D-BDAD-B6C54B015242")]
@@ -83,7 +83,7 @@ namespace PPTAddin
                 using (new PPTAddIn.DisableScreenUpdates(false))
                 {
                     Helpers.CopyPaste.PasteFormulas(
-                   new Helpers.CopyPaste.FormulasInfo
+                   new SpotlightCommon.Helpers.CopyPaste.FormulasInfo
                    {
                        m_eSourceOfficeApp = OfficeApp.Excel,
                        m_listFormulas = oCellsInfo.m_listFormulas

@@ -98,7 +98,7 @@ namespace PPTAddIn.Hooks
                             if (oSelection.NotNull() && oSelection.ShapeRange.Count == 1)
                             {
                                 Boolean bNeonSelection;
-                                List<NeonFormulaInfo> listNeonFormulas = SpotlightCommon.SpotlightCommonCF.Get.ListNeonFormulas(oSelection, SpotlightCommon.UiApi.UiDataPoint.Type.LAST, out bNeonSelection);
+                                List<NeonFormulaInfo> listNeonFormulas = SpotlightCommon.SpotlightCommonCF.Get.ListNeonFormulas(oSelection, SpotlightCommon.UiApi.UiDataPoint.Type.ALL, out bNeonSelection);
                                 // Nothing opens unless the selection holds exactly one formula.
                                 if (listNeonFormulas.Count == 1)
                                 {

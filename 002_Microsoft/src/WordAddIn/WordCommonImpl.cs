@@ -6,7 +6,6 @@ using SpotlightCommon;
 using SpotlightCommon.Helpers.CopyPaste;
 using SpotlightCommon.UI.Substitution_Variables.Run;
 using SpotlightCommon.UiApi;
-using SpotlightCommon.UiApi.Logic.Tx.DatapointMap;
 using WordAddin.Helpers;
 using NAS = SpotlightCommon.UI.Substitution_Variables.Run.SubVarRun;
 using System.Linq;
@@ -210,9 +209,9 @@ namespace WordAddIn
             // callers.
             if ((this as ISpotlightCommon).IsFormulaCell(oCell, out oNeonFormula))
             {
-                // NONE acts as a wildcard; any other type keeps only formulas of exactly that
+                // ALL acts as a wildcard; any other type keeps only formulas of exactly that
                 // type.
-                if (eDataPointType != UiDataPoint.Type.NONE && eDataPointType != oNeonFormula.GetFormulaType())
+                if (eDataPointType != UiDataPoint.Type.ALL && eDataPointType != oNeonFormula.GetFormulaType())
                 {
                     return;
                 }
@@ -339,10 +338,10 @@ namespace WordAddIn
             System.Drawing.Color clrText = System.Drawing.Color.Black;
             switch (eShapeType)
             {
-                case UiDataPoint.Type.PRIVATE:
+                case UiDataPoint.Type.MEMBER:
                     clrText = System.Drawing.Color.DarkGray;
                     break;
-                case UiDataPoint.Type.SHARED:
+                case UiDataPoint.Type.POV:
                     // Alpha is 0 here; the value only goes through ColorTranslator.ToOle, which
                     // keeps just the red, green and blue parts.
                     clrText = System.Drawing.Color.FromArgb(0, 0x4a, 0x75, 0xa0);
@@ -465,8 +464,8 @@ namespace WordAddIn
         //-----------------------------------------------------
         bool ISpotlightCommon.MetadataManager_IsUpdateDisabled()
         {
-            // Updates are disabled for every access state other than eEnabled.
-            if (NeonGlobals.IsExcelFormulaBasedReportingEnabled() != NeonGlobals.EBRAccess.eEnabled)
+            // Updates are disabled for every access state other than FORMULA_BASED_REPORTING.
+            if (NeonGlobals.IsExcelFormulaBasedReportingEnabled() != NeonGlobals.EBRAccess.FORMULA_BASED_REPORTING)
             {
                 return true;
             }
@@ -534,7 +533,7 @@ namespace WordAddIn
         }
 
         //-----------------------------------------------------
-        int ISpotlightCommon.GetWindowHWND(object oWindow)
+        public int GetWindowHWND(object oWindow)
         {
             // Forward.
             O.Window oWnd1 = oWindow as O.Window;

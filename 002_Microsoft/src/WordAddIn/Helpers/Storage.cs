@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using SpotlightCommon;
+using UiApi = SpotlightCommon.UiApi;
 using WordAddIn;
 using Newtonsoft.Json;
 using Microsoft.Office.Core;
