@@ -29,7 +29,7 @@ namespace SpotlightCommon
             return oValue != null;
         }
 
-        // `using static` brings no extension method into a simple-name call; these forms serve
+        // `using static` brings no extension method into a simple-name call: these two serve
         // those callers.
         public static bool IsNull<T>(T oValue)
         {
@@ -41,6 +41,8 @@ namespace SpotlightCommon
             return oValue != null;
         }
 
+        // StringCompression's methods as extensions; that class holds them in the plain form that
+        // `using static` callers need.
         public static string Zip(this string sText)
         {
             return StringCompression.Zip(sText);

@@ -55,16 +55,21 @@ namespace SpotlightCommon
     {
         public static void ShowMessage(Exception oException, IWin32Window oOwner, bool bWarning)
         {
-            Logger.Log(oException);
-            ShowMessage(oException.Message, oOwner, bWarning);
+            Logger.Log(oException, bWarning ? LogLevel.WARN : LogLevel.Error);
+            Show(oException.Message, oOwner);
+        }
+
+        public static void ShowMessage(string sMessage, IWin32Window oOwner, bool bWarning)
+        {
+            Logger.Log(sMessage, bWarning ? LogLevel.WARN : LogLevel.Error);
+            Show(sMessage, oOwner);
         }
 
         /// <summary>
         /// A small window titled with the product's name; it does not block the caller.
         /// </summary>
-        public static void ShowMessage(string sMessage, IWin32Window oOwner, bool bWarning)
+        private static void Show(string sMessage, IWin32Window oOwner)
         {
-            Logger.Log(sMessage, bWarning ? LogLevel.WARN : LogLevel.Error);
             var oForm = new Form { Text = SpotlightCommonCF.Get.ProductName, Size = new Size(360, 140), ShowInTaskbar = false };
             oForm.Controls.Add(new Label { Text = sMessage, Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleCenter });
             oForm.Show(oOwner);

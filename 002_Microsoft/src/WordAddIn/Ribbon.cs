@@ -22,7 +22,7 @@ namespace WordAddIn
                     oSelection.TypeText(oFormula.m_iRow != oPrevious.m_iRow ? "\r" : "\t");
                 oPrevious = oFormula;
                 O.Field oField = WordCommonImpl.CreateNewShape(null, false, oDataPoint.GetFormulaType());
-                // The caret goes behind the field, so the value written into it keeps it there.
+                // The caret goes behind the still empty field; the value written into it moves the caret along.
                 oSelection.SetRange(oField.Result.End, oField.Result.End);
                 return oField;
             });
