@@ -68,6 +68,13 @@ namespace Tests
             oDropdown.Controls.OfType<Button>().Single().PerformClick();
         }
 
+        // The cells of the formulas found in the selection (null: the whole page).
+        public static object[] Found(object oSelection, UiDataPoint.Type eType = UiDataPoint.Type.ALL)
+        {
+            bool bNormalizationRequired;
+            return SpotlightCommonCF.Get.ListNeonFormulas(oSelection, eType, out bNormalizationRequired).Select(oInfo => (object)oInfo.Range).ToArray();
+        }
+
         // "Dimension=Member" pairs of the server stand-in's Sales model.
         public static UiDataPoint DataPoint(UiDataPoint.Type eType, params string[] arMembers)
         {

@@ -22,7 +22,6 @@ namespace Tests
         private readonly PowerPoint.Application m_oApplication;
         private readonly PPTAddIn.ThisAddIn m_oAddIn;
         private readonly ISpotlightCommon m_oCommon;
-        private bool m_bNormalize;
 
         public PowerPointTests()
         {
@@ -51,11 +50,6 @@ namespace Tests
             var oShape = (PowerPoint.Shape)m_oCommon.CreateNewFormula(null, false, oDataPoint.GetFormulaType());
             m_oCommon.SetNeonFormula(oShape, oDataPoint, "");
             return oShape;
-        }
-
-        private object[] Found(object oSelection, UiDataPoint.Type eType = UiDataPoint.Type.ALL)
-        {
-            return m_oCommon.ListNeonFormulas(oSelection, eType, out m_bNormalize).Select(oInfo => (object)oInfo.Range).ToArray();
         }
 
         [Fact]
@@ -97,22 +91,22 @@ namespace Tests
         {
             NewSlide();
             PowerPoint.Shape oData = AddFormula(Host.Revenue), oMember = AddFormula(Host.East);
-            Assert.Equal(new object[] { oData, oMember }, Found(null));
-            Assert.Equal(new object[] { oMember }, Found(null, UiDataPoint.Type.MEMBER));
+            Assert.Equal(new object[] { oData, oMember }, Host.Found(null));
+            Assert.Equal(new object[] { oMember }, Host.Found(null, UiDataPoint.Type.MEMBER));
             oData.Select();
-            Assert.Equal(new object[] { oData }, Found(m_oCommon.Selection));
+            Assert.Equal(new object[] { oData }, Host.Found(m_oCommon.Selection));
 
             oMember.Select(MsoTriState.msoFalse);
             PowerPoint.Shape oGroup = m_oApplication.ActiveWindow.Selection.ShapeRange.Group();
-            Assert.Equal(new object[] { oData, oMember }, Found(null));
+            Assert.Equal(new object[] { oData, oMember }, Host.Found(null));
             oMember.Select();
-            Assert.Equal(new object[] { oMember }, Found(m_oCommon.Selection));
+            Assert.Equal(new object[] { oMember }, Host.Found(m_oCommon.Selection));
 
             // A group inside a group is passed on as one shape, which holds no formula.
             AddFormula(Host.East).Select();
             oGroup.Select(MsoTriState.msoFalse);
             m_oApplication.ActiveWindow.Selection.ShapeRange.Group();
-            Assert.Single(Found(null));
+            Assert.Single(Host.Found(null));
             Assert.False(m_oCommon.IsFormulaCell(null, out UiDataPoint oNone));
         }
 

@@ -19,7 +19,6 @@ namespace Tests
         private readonly Word.Application m_oApplication;
         private readonly Word.Document m_oDocument;
         private readonly ISpotlightCommon m_oCommon;
-        private bool m_bNormalize;
 
         public WordTests()
         {
@@ -38,11 +37,6 @@ namespace Tests
             return oField;
         }
 
-        private object[] Found(object oSelection, UiDataPoint.Type eType = UiDataPoint.Type.ALL)
-        {
-            return m_oCommon.ListNeonFormulas(oSelection, eType, out m_bNormalize).Select(oInfo => (object)oInfo.Range).ToArray();
-        }
-
         [Fact]
         public void ListNeonFormulasFindsFormulaFieldsOfTheDocumentTheSelectionOrTheCaret()
         {
@@ -56,13 +50,13 @@ namespace Tests
             oSelection.TypeText(" ");
             m_oDocument.Fields.Add(oSelection.Range, Word.WdFieldType.wdFieldExpression, "1+2").Result.Text = "3";
 
-            Assert.Equal(new object[] { oData, oMember }, Found(null));
-            Assert.Equal(new object[] { oMember }, Found(null, UiDataPoint.Type.MEMBER));
-            Assert.Equal(new object[] { oData }, Found(m_oDocument.Range(0, oData.Result.End)));
+            Assert.Equal(new object[] { oData, oMember }, Host.Found(null));
+            Assert.Equal(new object[] { oMember }, Host.Found(null, UiDataPoint.Type.MEMBER));
+            Assert.Equal(new object[] { oData }, Host.Found(m_oDocument.Range(0, oData.Result.End)));
             // A caret inside a one-word result is found through its word, inside a longer one
             // through its sentence.
-            Assert.Equal(new object[] { oData }, Found(m_oDocument.Range(oData.Result.Start + 1, oData.Result.Start + 1)));
-            Assert.Equal(new object[] { oMember }, Found(m_oDocument.Range(oMember.Result.Start + 1, oMember.Result.Start + 1)));
+            Assert.Equal(new object[] { oData }, Host.Found(m_oDocument.Range(oData.Result.Start + 1, oData.Result.Start + 1)));
+            Assert.Equal(new object[] { oMember }, Host.Found(m_oDocument.Range(oMember.Result.Start + 1, oMember.Result.Start + 1)));
         }
 
         [Fact]
