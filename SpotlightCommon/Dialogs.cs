@@ -98,8 +98,7 @@ namespace SpotlightCommon
             bool bMarkCurrent, List<SelectedMember> listSelected, Action<List<SelectedMember>> fnMembersSelected, IWin32Window oOwner,
             object oUserState, bool bModal)
         {
-            List<string> listMembers = ReportingServer.GetMembers(sModel, sDimension)
-                .Where(sMember => string.IsNullOrEmpty(sSearchFilter) || sMember.IndexOf(sSearchFilter, StringComparison.OrdinalIgnoreCase) >= 0).ToList();
+            List<string> listMembers = ReportingServer.GetMembers(sModel, sDimension);
             var oDropdown = new DropdownList(rcDropdown, listMembers, bMultiSelect, listChosen =>
             {
                 if (bMultiSelect && fnMembersSelected.NotNull())
@@ -113,10 +112,7 @@ namespace SpotlightCommon
                 listSelected?.ForEach(oMember => oDropdown.Mark(oMember.name));
             }
             oDropdown.FormClosed += (oSender, oArgs) => fnClosed?.Invoke(oDropdown.Chosen);
-            if (bModal)
-                oDropdown.ShowDialog(oOwner);
-            else
-                oDropdown.Show(oOwner);
+            oDropdown.Show(oOwner);
         }
     }
 }

@@ -617,9 +617,6 @@ namespace Microsoft.Office.Interop.Word
             m_iColumns = NumColumns;
         }
 
-        public Rows Rows => new Rows(Enumerable.Range(1, m_iRows).Select(i => new Row { Index = i }));
-        public Columns Columns => new Columns(Enumerable.Range(1, m_iColumns).Select(i => new TableColumn { Index = i }));
-
         public Cell Cell(int Row, int Column)
         {
             if (Row < 1 || Row > m_iRows || Column < 1 || Column > m_iColumns)
