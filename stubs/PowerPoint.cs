@@ -34,6 +34,13 @@ namespace Microsoft.Office.Interop.PowerPoint
         ppSaveAsDefault = 11
     }
 
+    public enum PpSelectionType
+    {
+        ppSelectionNone = 0,
+        ppSelectionSlides = 1,
+        ppSelectionShapes = 2
+    }
+
     // Shared body of the collections: 1-based like Office, enumerated over a snapshot.
     public abstract class ComCollection<T> : IEnumerable
     {
@@ -423,8 +430,10 @@ namespace Microsoft.Office.Interop.PowerPoint
             m_oWindow = oWindow;
         }
 
-        // With group items selected, the top-level groups holding them.
-        public ShapeRange ShapeRange => new ShapeRange(HasChildShapeRange ? m_listChildren.Select(o => o.TopLevel) : m_listShapes);
+        public PpSelectionType Type => m_listShapes.Count + m_listChildren.Count > 0 ? PpSelectionType.ppSelectionShapes : PpSelectionType.ppSelectionNone;
+
+        // With group items selected, the top-level groups holding them; with no shape selected it throws, as PowerPoint does.
+        public ShapeRange ShapeRange => Type == PpSelectionType.ppSelectionShapes ? new ShapeRange(HasChildShapeRange ? m_listChildren.Select(o => o.TopLevel) : m_listShapes) : throw new COMException("ShapeRange: nothing appropriate is selected");
         public bool HasChildShapeRange => m_listChildren.Count > 0;
         public ShapeRange ChildShapeRange => HasChildShapeRange ? new ShapeRange(m_listChildren) : throw new COMException("ChildShapeRange: no group items selected");
         public SlideRange SlideRange => new SlideRange(m_oWindow.View.Slide);

@@ -93,6 +93,7 @@ namespace Tests
             PowerPoint.Shape oData = AddFormula(Host.Revenue), oMember = AddFormula(Host.East);
             Assert.Equal(new object[] { oData, oMember }, Host.Found(null));
             Assert.Equal(new object[] { oMember }, Host.Found(null, UiDataPoint.Type.MEMBER));
+            Assert.Equal(new object[] { oData, oMember }, Host.Found(m_oCommon.Selection));
             oData.Select();
             Assert.Equal(new object[] { oData }, Host.Found(m_oCommon.Selection));
 
@@ -256,7 +257,9 @@ namespace Tests
             Assert.StartsWith("Saved slide", File.ReadAllText(sFile));
             m_oCommon.SaveCopyAs(oDeck, sFile + ".copy");
             Assert.True(File.Exists(sFile + ".copy"));
-            m_oCommon.CloseDocument(oDeck, false);
+            oDeck.Slides[1].Name = "Closed slide";
+            m_oCommon.CloseDocument(oDeck, true);
+            Assert.StartsWith("Closed slide", File.ReadAllText(sFile));
             m_oCommon.CloseDocument(oUnsaved, false);
             Assert.Equal(0, m_oApplication.Presentations.Count);
             Assert.Equal("", m_oCommon.GetActiveDocumentName());

@@ -114,14 +114,14 @@ namespace PPTAddIn
 			// PowerPoint always asks the caller to normalize the found formulas.
 			bNormalizationRequired = true;
 			var arNeonFormulas = new List<NeonFormulaInfo>();
-			// With no selection every shape on the current slide is scanned; a shape selection
-			// narrows the scan to just the selected shapes.
+			// With no selection, or one that holds no shapes, every shape on the current slide is
+			// scanned; a shape selection narrows the scan to just the selected shapes.
 			var shapeRange = ((dynamic)ThisAddIn.m_oApplication.ActiveWindow.View.Slide).Shapes;
 			PowerPoint.ShapeRange shapes = shapeRange.Range;
 
             //support selected multiple cells
             //if selection is valid and is a range of shapes selected
-            if (((dynamic)oSelection != null) && oSelection is Selection)
+            if (((dynamic)oSelection != null) && oSelection is Selection && (oSelection as Selection).Type != PpSelectionType.ppSelectionNone && (oSelection as Selection).Type != PpSelectionType.ppSelectionSlides)
             {
 				// When shapes inside a group are selected, only those children are scanned, not
 				// the whole group.
@@ -479,6 +479,8 @@ namespace PPTAddIn
 		}
 		void ISpotlightCommon.CloseDocument(object oDoc, bool bSaveChanges)
 		{
+			if (bSaveChanges)
+				(oDoc as Presentation).Save();
 			(oDoc as Presentation).Close();
 		}
 		void ISpotlightCommon.ActivateDocument(object oDoc)
